@@ -37,7 +37,7 @@ namespace Vintagestory.API.Common {
         private int Month => (int)(TotalDays / DaysPerMonth) % 12;
         public string PrettyDate() => string.Format(CultureInfo.InvariantCulture, "{0}. {1}, Year {2}, {3:hh\\:mm}",
             (int)(TotalDays % DaysPerMonth) + 1, CultureInfo.InvariantCulture.DateTimeFormat.MonthNames[Month],
-            (int)(TotalDays / DaysPerMonth / 12) + 1, TimeSpan.FromHours(HourOfDay));
+            (int)(TotalDays / DaysPerMonth / 12) + 1, TimeSpan.FromMinutes(Math.Round(HourOfDay * 60)));
         // March to May is spring, June to August summer, September to November fall, the rest winter.
         public EnumSeason GetSeason(BlockPos pos) => (EnumSeason)((Month + 10) % 12 / 3);
     }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using ProtoBuf;
@@ -96,9 +97,9 @@ namespace Vintagestory.API.Config {
         private static readonly Dictionary<string, string> texts = new Dictionary<string, string>();
 
         public static void Load(string modFolder) {
-            foreach (var file in System.IO.Directory.GetFiles(System.IO.Path.Combine(modFolder, "assets"), "en.json", System.IO.SearchOption.AllDirectories)) {
-                string domain = System.IO.Path.GetFileName(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(file)));
-                foreach (var entry in JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(file)))
+            foreach (var file in Directory.GetFiles(Path.Combine(modFolder, "assets"), "en.json", SearchOption.AllDirectories)) {
+                string domain = Path.GetFileName(Path.GetDirectoryName(Path.GetDirectoryName(file)));
+                foreach (var entry in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)))
                     texts[domain + ":" + entry.Key] = entry.Value;
             }
         }

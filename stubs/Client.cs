@@ -63,7 +63,7 @@ namespace Vintagestory.API.Client {
         /// <summary>Advances game time in 50 ms steps, one game minute a second, running the due tick listeners.</summary>
         public void AdvanceTime(int milliseconds) {
             for (; milliseconds > 0; milliseconds -= 50) {
-                World.Calendar.TotalDays += 50 * 60 / 86400000.0;
+                World.Calendar?.TotalDays += 50 * 60 / 86400000.0;
                 Event.Tick(50);
             }
         }
@@ -111,7 +111,7 @@ namespace Vintagestory.API.Client {
 
     public class ClientWorld {
         public Logger Logger { get; } = new Logger();
-        public GameCalendar Calendar { get; } = new GameCalendar();
+        public GameCalendar Calendar { get; set; } = new GameCalendar();
         public IClientPlayer Player { get; set; } = new ClientPlayer();
         public IClientPlayer[] AllOnlinePlayers { get; set; } = new IClientPlayer[0];
         public BlockAccessor BlockAccessor { get; } = new BlockAccessor();

@@ -60,6 +60,9 @@ public class ModTests : IDisposable {
         var game = Start(multiplayer: true);
         game.AdvanceTime(5000);
         Assert.Equal(new[] { "Spring, 20.0 °C", game.World.Calendar.PrettyDate(), "Online players: 3" }, Texts(game, "TimeDialog"));
+        game.World.Calendar = null; // not loaded yet: the tick warns instead of throwing
+        game.AdvanceTime(5000);
+        Assert.Contains("Warning: TickTack calendar is not loaded yet", game.Logger.Lines);
         game.Input.Press(CtrlU);
         Assert.Null(Dialog(game, "TimeDialog"));
     }

@@ -27,9 +27,10 @@ namespace hudclock.src.busineslogic {
 
         /// <summary>
         /// Shows the storm state per the setting: Always, Approaching only while a storm is active
-        /// or due within 1 day, Never not at all.
+        /// or due within 1 day, Never not at all. Until the calendar is loaded the HUD stays as it is.
         /// </summary>
         private void TickClient(float gameTick) {
+            if (capi.World.Calendar == null) return;
             var stormData = capi.ModLoader.GetModSystem<SystemTemporalStability>().StormData;
             double daysLeft = stormData.nextStormTotalDays - capi.World.Calendar.TotalDays;
             dialog.UpdateText(stormData.nowStormActive

@@ -128,10 +128,10 @@ namespace hudlock.src.ui {
 
 		private void RenderTime() {
 			var calendar = capi.World.Calendar;
-			season = getSesionAtPlayer(calendar, capi.World.Player);
 			string lbl = "";
 
 			if (calendar != null) {
+				season = getSesionAtPlayer(calendar, capi.World.Player);
 				localBuilder.Clear();
 				// When the calendar is null, localBuilder is not cleared and the previous season
 				// and temperature text is shown again.

@@ -20,7 +20,7 @@ namespace hudlock.src.busineslogic {
 			this.dialog = new TimeDialog(clientAPI, this)
 				.WithIsMultiplayer(!isSingleplayer)
 				.WithShowPlayers(settings.ModSettings.IsOnlinePlayersDisplayEnabled)
-				.WithFahrenHeit(settings.ModSettings.ShowTemperatureAsFahrenheit)
+				.WithFahrenheit(settings.ModSettings.ShowTemperatureAsFahrenheit)
 				.Build();
 			// The HUD is opened as soon as it is built, so the clock shows without pressing the
 			// hotkey.

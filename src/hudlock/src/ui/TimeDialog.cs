@@ -43,12 +43,12 @@ namespace hudlock.src.ui {
 			return this;
 		}
 
-		internal TimeDialog WithShowPlayers(bool showOnlinyPlayers) {
-			ShowOnlinePlayers = showOnlinyPlayers;
+		internal TimeDialog WithShowPlayers(bool showOnlinePlayers) {
+			ShowOnlinePlayers = showOnlinePlayers;
 			return this;
 		}
 
-		internal TimeDialog WithFahrenHeit(bool showTemperatureAsFahrenheit) {
+		internal TimeDialog WithFahrenheit(bool showTemperatureAsFahrenheit) {
 			ShowFahrenheit = showTemperatureAsFahrenheit;
 			return this;
 		}
@@ -131,7 +131,7 @@ namespace hudlock.src.ui {
 			string lbl = "";
 
 			if (calendar != null) {
-				season = getSesionAtPlayer(calendar, capi.World.Player);
+				season = getSeasonAtPlayer(calendar, capi.World.Player);
 				localBuilder.Clear();
 				// When the calendar is null, localBuilder is not cleared and the previous season
 				// and temperature text is shown again.
@@ -194,7 +194,7 @@ namespace hudlock.src.ui {
 		/// <summary>
 		/// With no player yet, or when the search finds no block, the season falls back to Winter.
 		/// </summary>
-		private EnumSeason getSesionAtPlayer(IGameCalendar calendar, IClientPlayer player) {
+		private EnumSeason getSeasonAtPlayer(IGameCalendar calendar, IClientPlayer player) {
 			if (player == null) {
 				return EnumSeason.Winter;
 			}

@@ -38,7 +38,7 @@ namespace hudlock.src {
         private bool PlayerReady(ref EnumHandling handling) {
             // PlayerReady can fire more than once per session; the null check makes sure the
             // controllers, their tick listeners and hotkeys are only created once.
-            if ((settingsController == null)) {
+            if (settingsController == null) {
                 settingsController = new ClockModSettingsController(clientApi);
                 new TimeDialogController(clientApi, clientApi.IsSinglePlayer, settingsController);
                 new StormDialogController(clientApi, settingsController);

@@ -5,7 +5,6 @@ using Vintagestory.API.Client;
 using Vintagestory.API.Common;
 using Vintagestory.API.Common.Entities;
 using Vintagestory.API.Config;
-using static System.Net.Mime.MediaTypeNames;
 
 namespace hudclock.src.ui {
     internal class ClaimAreaDialog : HudElement {
@@ -60,7 +59,7 @@ namespace hudclock.src.ui {
                 if (!IsOpened()) TryOpen();
             } else {
                 if (IsOpened()) TryClose();
-            };
+            }
         }
 
         private void PrepareRenderBounds() {
